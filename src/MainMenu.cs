@@ -19,6 +19,7 @@ public class MainMenu : MonoBehaviour
 
     public void LoadByIndex(int sceneIndex)
     {
+        SceneManager.LoadScene(sceneIndex);
     }
 
     /// <summary>

@@ -230,6 +230,7 @@ public class VerletRope : MonoBehaviour
         }
         connectedPos = pos;
         isAttached = true;
+        player.GetComponent<PlayerController>().swinging = true;
         ropeParticles.transform.position = connectedPos;
         ropeParticles.Play();
     }
@@ -245,6 +246,7 @@ public class VerletRope : MonoBehaviour
             ropeJoint.enabled = false;
         }
         isAttached = false;
+        player.GetComponent<PlayerController>().swinging = false;
         lineRenderer.positionCount = 0;
         ropeSegments.Clear();
     }
