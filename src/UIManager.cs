@@ -134,6 +134,7 @@ public class UIManager : MonoBehaviour
     {
         // Unpauses for the same reason before leaving for the main menu.
         GameManager.instance.gamePaused = false;
+        GameManager.instance.gameOver = false;
         Time.timeScale = 1f;
         SceneManager.LoadScene("MainMenu");
     }

@@ -272,9 +272,9 @@ public class VerletRope : MonoBehaviour
                     lineRenderer.SetPosition(0, player.transform.position);
                     lineRenderer.SetPosition(1, ropeJoint.connectedAnchor);
                     
-                    ropeJoint.distance = Mathf.Clamp(ropeJoint.distance, minLength, maxLength);
                     // Up input is positive and shortens the rope. Down lengthens it.
                     ropeJoint.distance -= verticalInput * rappelSettings.rappelSpeed * Time.deltaTime;  
+                    ropeJoint.distance = Mathf.Clamp(ropeJoint.distance, minLength, maxLength);
                 }
                 else if (!isAttached)
                 {
