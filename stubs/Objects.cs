@@ -210,7 +210,6 @@ namespace UnityEngine
             rotation = q * rotation;
         }
 
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
 
         internal IEnumerable<Transform> SelfAndDescendants() => children.SelectMany(c => c.SelfAndDescendants()).Prepend(this);

@@ -18,6 +18,14 @@ public class PlayerTests : GameTest
         Engine.Step();
     }
 
+    static SpringJoint2D HookAtMouse(VerletRope rope, Vector2 point)
+    {
+        rope.attachMode = VerletRope.AttachMode.AttachToMousePosition;
+        Engine.Click(point);
+        Engine.Step();
+        return rope.player.GetComponent<SpringJoint2D>();
+    }
+
     [Fact]
     public void RunsFlipsAndJumpsOnlyFromTheGround()
     {
@@ -125,10 +133,7 @@ public class PlayerTests : GameTest
     {
         PlayerController player = Landed();
         VerletRope rope = Find<VerletRope>();
-        rope.attachMode = VerletRope.AttachMode.AttachToMousePosition;
-        Engine.Click(new Vector2(3, 8));
-        Engine.Step();
-        SpringJoint2D joint = player.GetComponent<SpringJoint2D>();
+        SpringJoint2D joint = HookAtMouse(rope, new Vector2(3, 8));
         Assert.True(player.swinging);
         Assert.Equal(new Vector2(3, 8), joint.connectedAnchor);
         Assert.Equal(7, joint.distance);
@@ -145,12 +150,9 @@ public class PlayerTests : GameTest
     [Fact]
     public void RappelShortensAndLengthensWithinTheLimits()
     {
-        PlayerController player = Landed();
+        Landed();
         VerletRope rope = Find<VerletRope>();
-        rope.attachMode = VerletRope.AttachMode.AttachToMousePosition;
-        Engine.Click(new Vector2(3, 8));
-        Engine.Step();
-        SpringJoint2D joint = player.GetComponent<SpringJoint2D>();
+        SpringJoint2D joint = HookAtMouse(rope, new Vector2(3, 8));
         Engine.Hold(0, 1);
         Engine.Step(10);
         Assert.Equal(6, joint.distance, 2);
