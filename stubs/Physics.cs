@@ -123,7 +123,7 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             Collider2D[] all = Colliders().ToArray();
-            foreach (Rigidbody2D rb in Engine.objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Rigidbody2D>()).Where(rb => rb != null).ToArray())
+            foreach (Rigidbody2D rb in Engine.Active<Rigidbody2D>())
             {
                 rb.velocity += new Vector2(0, gravity * rb.gravityScale * dt);
                 rb.transform.position += (Vector3)(rb.velocity * dt);
