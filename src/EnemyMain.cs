@@ -99,8 +99,8 @@ public class EnemyMain : MonoBehaviour
             target = GameObject.FindGameObjectWithTag("Player");
         }
         // Within 5 units the animator's Charge flag is set, whether or not a charge actually
-        // fires.
-        if(Vector2.Distance(transform.position, target.transform.position) < 5)
+        // fires. With no player it is cleared.
+        if(target && Vector2.Distance(transform.position, target.transform.position) < 5)
         {
             anim.SetBool("Charge", true);
         }

@@ -123,7 +123,7 @@ public class PlayerController : MonoBehaviour
                     else
                         AudioManager.instance.PlaySound("LandingSound");
                 }
-                
+                break;
             }
         }
         

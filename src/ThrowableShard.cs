@@ -58,6 +58,7 @@ public class ThrowableShard : MonoBehaviour
                         AudioManager.instance.PlaySound("ShardImpact");
                     }
                 }
+                break;
             }
 
             

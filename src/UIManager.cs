@@ -36,8 +36,8 @@ public class UIManager : MonoBehaviour
 
     private void Update()
     {
-        // Escape toggles pause. Pause does nothing after game over.
-        if (Input.GetKeyDown(KeyCode.Escape))
+        // Escape toggles pause. It does nothing after game over.
+        if (Input.GetKeyDown(KeyCode.Escape) && !GameManager.instance.gameOver)
         {
             if (GameManager.instance.gamePaused)
             {

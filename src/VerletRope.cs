@@ -47,6 +47,7 @@ public class VerletRope : MonoBehaviour
 
     SpriteRenderer reticleObj;
 	bool isAttached = false;
+    bool isThrowing = false;
 
     public ReticleSettings reticle;
     public AttachMode attachMode = AttachMode.FireMouseDirection;
@@ -135,7 +136,7 @@ public class VerletRope : MonoBehaviour
                 StartCoroutine(RopeFly(hit.point));
                 break;
             case AttachMode.AttachToTargetPosition:
-                AttachRope(player.transform.position, maxLength);
+                AttachRope(connectedPos, maxLength);
                 break;
             case AttachMode.AttachToMousePosition:
                 // The length is cut to whole units. A distance under 1 gives 0, which AttachRope
@@ -152,6 +153,7 @@ public class VerletRope : MonoBehaviour
     /// </summary>
     IEnumerator RopeFly(Vector2 hitPos)
     {
+        isThrowing = true;
         float gravity = 0;
         if (throwSettings.throwHasGravity)
         {
@@ -176,6 +178,7 @@ public class VerletRope : MonoBehaviour
             yield return new WaitForEndOfFrame();
         }
         
+        isThrowing = false;
         CameraShake.instance.ShakeCamera(0.8f, 0.2f);
         // The length is measured from where the player is on arrival, not where the throw started.
         AttachRope(hitPos, (int)Vector2.Distance(player.transform.position, hitPos));
@@ -299,7 +302,7 @@ public class VerletRope : MonoBehaviour
         DrawReticle(mousePos - new Vector2(player.transform.position.x, player.transform.position.y));
         Rappel();
         
-        if (Input.GetMouseButtonDown(0) && !isAttached)
+        if (Input.GetMouseButtonDown(0) && !isAttached && !isThrowing)
         {
             // A disabled joint counts as no rope.
             if (ropeJoint == null || ropeJoint != null && !ropeJoint.enabled)

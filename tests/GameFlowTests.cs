@@ -109,7 +109,10 @@ public class GameFlowTests : GameTest
     {
         Landed().PlayerDeathEvent();
         UIManager.instance.Pause();
+        Engine.Press("Escape");
+        Engine.Step();
         Assert.False(UIManager.instance.pauseMenu.gameObject.activeSelf);
+        Assert.Equal(0, Time.timeScale);
         UIManager.instance.MainMenu();
         Engine.Step(2);
         Find<MainMenu>().StartGame();

@@ -65,7 +65,9 @@ public class PlayerTests : GameTest
     public void HurtingLandingShakesAndHoldsThePlayerForASecond()
     {
         PlayerController player = Landed();
+        new GameObject("Step", typeof(BoxCollider2D)) { layer = LayerMask.NameToLayer("Ground") }.transform.position = new Vector3(0, -0.5f);
         LandAt(player, -25);
+        Assert.Equal(1, Count("[audio] LandingCripple"));
         Assert.Equal(0.8f, Gain);
         Assert.False(player.canMove || player.canJump);
         Engine.Step(12);
@@ -92,6 +94,7 @@ public class PlayerTests : GameTest
         Assert.Equal(Color.green, Get<SpriteRenderer>(rope, "reticleObj").color);
         Assert.Equal(2, line.positionCount);
         Assert.False(player.swinging);
+        Engine.Click(new Vector2(5, 8.5f));
 
         Engine.Step(15);
         SpringJoint2D joint = player.GetComponent<SpringJoint2D>();
@@ -104,6 +107,7 @@ public class PlayerTests : GameTest
         Engine.Hold(1, 0);
         Engine.Step(20);
         Assert.Equal(x, player.transform.position.x);
+        Assert.Equal(line.positionCount, Get<System.Collections.IList>(rope, "ropeSegments").Count);
         Engine.Click(new Vector2(5, 8.5f));
         Engine.Step();
         Assert.False(player.swinging || joint.enabled);
@@ -141,9 +145,10 @@ public class PlayerTests : GameTest
         Engine.Click(Vector2.zero);
         Engine.Step();
         rope.attachMode = VerletRope.AttachMode.AttachToTargetPosition;
+        rope.connectedPos = new Vector2(-2, 9);
         Engine.Click(Vector2.zero);
         Engine.Step();
-        Assert.Equal((Vector2)player.transform.position, joint.connectedAnchor);
+        Assert.Equal(new Vector2(-2, 9), joint.connectedAnchor);
         Assert.Equal(rope.maxLength, joint.distance);
     }
 

@@ -49,6 +49,9 @@ public class WorldTests : GameTest
         Engine.Step(70);
         Assert.Equal(1, Count("[audio] MonsterScream"));
         Assert.True(enemy.GetComponentInChildren<Animator>().GetBool("Charge"));
+        Object.Destroy(player.gameObject);
+        Engine.Step(2);
+        Assert.False(enemy.GetComponentInChildren<Animator>().GetBool("Charge"));
     }
 
     [Fact]
