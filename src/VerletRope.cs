@@ -36,11 +36,11 @@ public class VerletRope : MonoBehaviour
 	List<RopeSegment> ropeSegments = new List<RopeSegment>();
     float ropeSegLen = 0.25f;
     /// <summary>
-    /// Number of segments, not a distance. Attaching sets it to the whole joint distance times (3 +
-    /// looseness). For example, a distance of 6.7 with looseness 1 gives 6 * 4 = 24 segments of
-    /// 0.25, about as long as the joint. Higher looseness adds slack.
+    /// Attaching sets it to the whole joint distance times (3 + looseness). For example, a distance
+    /// of 6.7 with looseness 1 gives 6 * 4 = 24 segments of 0.25, about as long as the joint. Higher
+    /// looseness adds slack.
     /// </summary>
-    float segmentLength = 10;
+    int segmentCount = 10;
     float lineWidth = 0.1f;
 
 	LineRenderer lineRenderer;
@@ -160,14 +160,14 @@ public class VerletRope : MonoBehaviour
             gravity = throwSettings.gravityAmount;
         }
 
-        float i = 0f;
+        float t = 0f;
         float elapsedTime = 0f;
         Vector2 newPos = player.transform.position;
         while (elapsedTime < throwSettings.throwReachTime)
         {
             hitPos.y -= gravity * Time.deltaTime;
-            i = elapsedTime / throwSettings.throwReachTime;
-            newPos = Vector2.Lerp(player.transform.position, hitPos, i);
+            t = elapsedTime / throwSettings.throwReachTime;
+            newPos = Vector2.Lerp(player.transform.position, hitPos, t);
             lineRenderer.startWidth = lineWidth;
             lineRenderer.endWidth = lineWidth;
             lineRenderer.positionCount = 2;
@@ -192,8 +192,7 @@ public class VerletRope : MonoBehaviour
     {
         Vector2 firstPos = pos;
         connectedPos = firstPos;
-        if (player.GetComponent<SpringJoint2D>() == null 
-        )
+        if (player.GetComponent<SpringJoint2D>() == null)
         {
             ropeJoint = player.AddComponent<SpringJoint2D>();
             ropeJoint.enableCollision = true;
@@ -206,7 +205,7 @@ public class VerletRope : MonoBehaviour
             ropeJoint.autoConfigureDistance = false;
             ropeJoint.dampingRatio = 2f;
             ropeJoint.frequency = 3f;
-            segmentLength = (int)ropeJoint.distance * (3 + looseness);
+            segmentCount = (int)ropeJoint.distance * (3 + looseness);
         }
         else
         {
@@ -219,14 +218,13 @@ public class VerletRope : MonoBehaviour
             ropeJoint.connectedAnchor = pos;
             ropeJoint.autoConfigureDistance = false;
             ropeJoint.enabled = true;
-            segmentLength = (int)ropeJoint.distance * (3 + looseness);
+            segmentCount = (int)ropeJoint.distance * (3 + looseness);
         }
         Vector2 ropeDirection = (pos - (Vector2)player.transform.position).normalized;
-        int individualSegmentLength = (int)(segmentLength);
 
         // Segments are laid from the anchor toward the player, ropeSegLen apart. Index 0 is the
         // anchor and the last index is the player end.
-        for (int i = 0; i < individualSegmentLength; i++)
+        for (int i = 0; i < segmentCount; i++)
         {
             ropeSegments.Add(new RopeSegment(firstPos));
             firstPos -= ropeDirection * ropeSegLen;
@@ -353,15 +351,15 @@ public class VerletRope : MonoBehaviour
             return;
 
         Vector2 gravity = new Vector2(0.0f, -1.0f);
-        for (int i = 0; i < segmentLength; i++)
+        for (int i = 0; i < segmentCount; i++)
 		{
-			RopeSegment firstSegment = ropeSegments[i];
-			Vector2 velocity = firstSegment.posNow - firstSegment.posOld;
-			firstSegment.posOld = firstSegment.posNow;
-			firstSegment.posNow += velocity;
-			firstSegment.posNow += gravity * Time.deltaTime;
+			RopeSegment segment = ropeSegments[i];
+			Vector2 velocity = segment.posNow - segment.posOld;
+			segment.posOld = segment.posNow;
+			segment.posNow += velocity;
+			segment.posNow += gravity * Time.deltaTime;
 			
-			ropeSegments[i] = firstSegment;
+			ropeSegments[i] = segment;
         }
         
         for (int i = 0; i < 70; i++)
@@ -385,7 +383,7 @@ public class VerletRope : MonoBehaviour
 		endSegment.posNow = player.transform.position;
 		ropeSegments[ropeSegments.Count - 1] = endSegment;
 
-		for (int i = 0; i < segmentLength - 1f; i++)
+		for (int i = 0; i < segmentCount - 1; i++)
 		{
 			RopeSegment firstSeg = ropeSegments[i];
 			RopeSegment secondSeg = ropeSegments[i + 1];
@@ -430,7 +428,7 @@ public class VerletRope : MonoBehaviour
         }
 	}
     /// <summary>
-    /// Uses segmentLength as the point count, so ropeSegments must hold at least that many entries.
+    /// Uses segmentCount as the point count, so ropeSegments must hold at least that many entries.
     /// </summary>
     void DrawRope()
 	{
@@ -438,8 +436,8 @@ public class VerletRope : MonoBehaviour
             return;
         lineRenderer.startWidth = lineWidth;
         lineRenderer.endWidth = lineWidth;
-		Vector3[] ropePositions = new Vector3[(int)segmentLength];
-		for (int i = 0; i < segmentLength; i++)
+		Vector3[] ropePositions = new Vector3[segmentCount];
+		for (int i = 0; i < segmentCount; i++)
 		{
 			ropePositions[i] = ropeSegments[i].posNow;
 		}
