@@ -224,7 +224,7 @@ public class PlayerController : MonoBehaviour
 
     void DamagedSlowDown()
     {
-        CameraShake.instance.ShakeCamera(0.8f, groundedRadius);
+        CameraShake.instance.ShakeCamera(0.8f, 0.2f);
 
         canJump = false;
 
