@@ -114,7 +114,7 @@ public class UIFloater : MonoBehaviour
         // For example, at Time.time 30 with a delay of 5, the next line shows at 35.
         timeUntilShowText = textQueue[0].delayIsRandom
             ? Time.time + UnityEngine.Random.Range(randomTextAppearMinTime, randomTextAppearMaxTime)
-            : Time.time + textQueue[0].delay; ;
+            : Time.time + textQueue[0].delay;
         text.text = somethingToSay.text; 
         Sequence s = DOTween.Sequence();
         text.color = new Color(1,1,1, 0f);
@@ -159,13 +159,13 @@ public class UIFloater : MonoBehaviour
         // Clamped 100 px from the sides, 50 px from the bottom and 200 px from the top. When
         // target is within 200 px of any edge, the text is centred vertically instead of floating
         // 120 px above it.
-        Vector3 posInventoryItem = Camera.main.WorldToScreenPoint(target.transform.position);
-        Vector3 posUIFloater = posInventoryItem;
+        Vector3 targetScreenPos = Camera.main.WorldToScreenPoint(target.transform.position);
+        Vector3 posUIFloater = targetScreenPos;
         posUIFloater.x = Mathf.Clamp(posUIFloater.x, 100, Camera.main.pixelWidth - 100);
         posUIFloater.y = Mathf.Clamp(posUIFloater.y, 50, Camera.main.pixelHeight-200);
 
-        if (posInventoryItem.x < Camera.main.pixelWidth-200 && posInventoryItem.x > 200 &&
-            posInventoryItem.y < Camera.main.pixelHeight-200 && posInventoryItem.y >200)
+        if (targetScreenPos.x < Camera.main.pixelWidth-200 && targetScreenPos.x > 200 &&
+            targetScreenPos.y < Camera.main.pixelHeight-200 && targetScreenPos.y >200)
         {
             posUIFloater.y += _yOffset;
         }
